@@ -1,5 +1,5 @@
 using System.Configuration;
-using Logger;
+using static Sunny.Lib.Logger;
 using System;
 
 namespace Sunny.Lib
