@@ -165,7 +165,7 @@ namespace Sunny.Assistant.BaseForm
                 return;
             }
             ResultMessage ret = XMLHelper.Add<ToolInfo>(this.Tool, String.Format(Const.Tool_ConfigFile_FullPath_Format, XmlFileInfo.FileName), ToolInfo.XPath1);
-            if (ret.Status != ResultStatus.SUCCESS)
+            if (ret.Status != ResultStatus.Success)
             {
                 Logger.DefaultFileLogger.LogError(new Exception(ret.ResultDescription));
             }
@@ -174,7 +174,7 @@ namespace Sunny.Assistant.BaseForm
         private void Delete()
         {
             var ret1 = XMLHelper.Delete(String.Format(Const.Tool_ConfigFile_FullPath_Format, XmlFileInfo.FileName), String.Format(ToolInfo.XPath, Tool.Id));
-            if (ret1.Status != ResultStatus.SUCCESS)
+            if (ret1.Status != ResultStatus.Success)
             {
                 MessageBox.Show(ret1.ResultDescription);
                 return;
