@@ -115,6 +115,7 @@ namespace Sunny.Assistant
                             if (MessageBox.Show(@"Are you sure to exit 'Sunny Assistant'？", "Exit tip", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) != System.Windows.Forms.DialogResult.Cancel)
                             {
                                 UnRegisterHotKeys();
+                                this.notifyIcon1.Visible = false;
                                 Application.Exit();
                             }
                             break;
@@ -259,7 +260,11 @@ namespace Sunny.Assistant
                 return;
             }
             else
+            {
+                // 退出前移除托盘图标（Mono 的 NotifyIcon 不加入 components，不会被释放）
+                this.notifyIcon1.Visible = false;
                 Application.Exit();
+            }
         }
 
         private void menuRefresh_Click(object sender, EventArgs e)
@@ -344,6 +349,8 @@ namespace Sunny.Assistant
             if (TabPageEdit.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 this.tabContainer.SelectedTab.Text = dialogContext.OriginalTabName;//给选择的标题赋值
+                this.tabContainer.SelectedTab.Name = dialogContext.OriginalTabName;
+                LoadTabPageContent(dialogContext.OriginalTabName);
             }
         }
 

@@ -110,7 +110,8 @@ namespace Sunny.Assistant.BaseForm
         }
         private void ShutCuts_MouseLeave(object sender, EventArgs e)
         {
-            if (!Selected)
+            // Mono reports a leave when the border changes under the pointer: keep the border while the pointer is still over the shortcut
+            if (!Selected && !this.ClientRectangle.Contains(this.PointToClient(Cursor.Position)))
             {
                 this.BorderStyle = System.Windows.Forms.BorderStyle.None;
             }
