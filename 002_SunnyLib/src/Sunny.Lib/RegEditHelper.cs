@@ -174,7 +174,7 @@ namespace Sunny.Lib
                 return null;
             }
             
-            RegistryKey findKey = rootKey.OpenSubKey(subKeyPath, false);//找到您要操作的键值
+            RegistryKey findKey = rootKey.OpenSubKey(subKeyPath, true);//找到您要操作的键值
 
             return findKey;
         }

@@ -4,11 +4,11 @@ namespace Sunny.Lib
 {
     public class CustomerSection : ConfigurationSection
     {
-        [ConfigurationProperty("recordlist")]
+        [ConfigurationProperty("", IsDefaultCollection = true)]
         public CustomerSectionRecords RecordList 
         {
-            get { return this["recordlist"] as CustomerSectionRecords; }
-            set { this["recordlist"] = value; }
+            get { return this[""] as CustomerSectionRecords; }
+            set { this[""] = value; }
         }
     }
     
