@@ -265,8 +265,7 @@ namespace Sunny.Lib
         {
             encodedCertificate = TrimPadding(encodedCertificate, beginCertificatePadding, endCertificatePadding);
             byte[] decodedBytes = Convert.FromBase64String(encodedCertificate);
-            var cert = new X509Certificate2();
-            cert.Import(decodedBytes);
+            var cert = new X509Certificate2(decodedBytes);
             return cert;
         }
 

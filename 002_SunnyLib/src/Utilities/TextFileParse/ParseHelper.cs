@@ -90,7 +90,22 @@ namespace Sunny.Lib
         /// <returns>返回的泛型类</returns>
         public T ParseRowLIne<T>(string line) where T : new()
         {
-            return default(T);
+            string parseResult = string.Empty;
+            string[] columnValues = ParseRowLine(line, ref parseResult);
+            if (columnValues == null)
+            {
+                return default(T);
+            }
+
+            //需要的列按头部顺序对应解析出的值
+            string[] needColumns = ParseTextFileHelper.HeaderColumnList.Where(h => ParseTextFileHelper.NeedHeaderColumnList.Any(s => h.Equals(s, StringComparison.OrdinalIgnoreCase))).ToArray();
+            T t = new T();
+            for (int k = 0; k < columnValues.Length; k++)
+            {
+                ReflectionHelper.SetPropertyValue<T>(t, needColumns[k], columnValues[k]);
+            }
+
+            return t;
         }
     }
 }
