@@ -76,7 +76,7 @@ namespace Sunny.Tests
         }
 
         [Fact]
-        public void ATool_StartsInItsFolderOrSaysItCouldNot()
+        public void AToolStartsInItsFolderOrSaysItCouldNot()
         {
             string tools = ProgramFiles.ScriptFolder();
             ProgramFiles.Reset(ProgramFiles.Tool("1", "hello.bat", "Hello", tools), ProgramFiles.Tool("2", "missing.exe", "Missing", tools));
