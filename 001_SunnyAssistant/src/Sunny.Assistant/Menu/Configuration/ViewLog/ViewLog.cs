@@ -1,6 +1,5 @@
 namespace Sunny.Assistant.Menu.Configuration.ViewLog
 {
-    using System;
     using System.IO;
     using System.Linq;
     using System.Text;
@@ -39,7 +38,7 @@ namespace Sunny.Assistant.Menu.Configuration.ViewLog
                 sb.AppendLine(File.ReadAllText(logFile.FullName));
             }
 
-            this.txtLog.Text = sb.ToString().Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
+            this.txtLog.Text = sb.ToString();
         }
 
         protected override void Dispose(bool disposing)
