@@ -19,8 +19,8 @@ namespace Sunny.Tests
             return found;
         }
 
-        // The finds keep valid certificates only: on Mono X509Certificate2.Verify() is false for every certificate,
-        // so there they find nothing, Copy has nothing to add and Remove leaves the certificate (see README).
+        // The finds keep valid certificates only: on Mono X509Certificate2.Verify() is false for a root trusted only in
+        // CurrentUser, so there they find nothing, Copy has nothing to add and Remove leaves the certificate (see README).
         [Fact]
         public void ImportThenFindCopyAndRemoveOnlyValidCertificates()
         {

@@ -21,7 +21,8 @@ namespace Sunny.Tests
             Assert.Equal(AlgorithmType.SHA256, cert.SignAlgorithm);
             Assert.Equal("k1", AlipayUnionPaySignConfigurationSectionHandler.GetConfigurationObject(AlipayUnionPaySignConfigurationSectionHandler.GroupName, "alipay").PrivateKey);
             Assert.Equal("http://localhost/search", HttpRequestConfigurationSectionHandler.GetConfigurationObject(HttpRequestConfigurationSectionHandler.GroupName, "search").RequestUrl);
-            Assert.Equal("k2", TestSectionHandler.GetConfigurationObject(TestSectionHandler.GroupName, "test").Key);
+            TestConfiguration test = TestSectionHandler.GetConfigurationObject(TestSectionHandler.GroupName, "test");
+            Assert.Equal("k2 k3", test.Test1 + " " + test.Test2);
         }
 
         /// <summary>Runs in an application domain of its own, over a copy of the test configuration.</summary>

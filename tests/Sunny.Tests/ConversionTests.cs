@@ -81,6 +81,7 @@ namespace Sunny.Tests
             Assert.Contains("[Root].Age: '3!=4'", diff);
             Assert.Contains("[Root].Home.City: 'X!=Y'", diff);
             Assert.DoesNotContain("Name", diff);
+            Assert.Contains("[Root].Note: 'Ann!=Bob'", ConvertHelper.ValueEqual(new Person { Name = "Ann", Note = "Ann" }, new Person { Name = "Ann", Note = "Bob" }));
             Assert.Equal("", ConvertHelper.ValueEqual(a, new Person { Name = "Ann", Age = 3, Home = new Address { City = "X" } }));
             Assert.Contains("One or both of object is null.", ConvertHelper.ValueEqual(a, null));
         }
@@ -170,8 +171,8 @@ namespace Sunny.Tests
         [Fact]
         public void RowLinesParseToTheNeededColumns()
         {
-            ParseTextFileHelper.HeaderColumnList = new[] { "Name", "City", "Age" };
-            ParseTextFileHelper.NeedHeaderColumnList = new[] { "age", "name" };
+            ParseTextFileHelper.HeaderColumnList = new[] { "name", "city", "age" };
+            ParseTextFileHelper.NeedHeaderColumnList = new[] { "Age", "Name" };
             ParseTextFileHelper.SplitChars = new[] { ',' };
             string result = null;
 

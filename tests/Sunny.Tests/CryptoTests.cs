@@ -79,6 +79,7 @@ namespace Sunny.Tests
         public void VerifyIsFalseForAnotherSignerAndThrowsForTamperedData()
         {
             Assert.False(lib.VerifyAttached(Signed("hello"), ca, false, Encoding.UTF8, new MemoryStream()));
+            Assert.Equal("Subject: CN=Sunny Test CA Issuer: CN=Sunny Test CA", ca.ToString());
 
             var cms = new SignedCms();
             cms.Decode(Convert.FromBase64String(new StreamReader(Signed("hello"), Encoding.UTF8).ReadToEnd()));
@@ -112,6 +113,7 @@ namespace Sunny.Tests
             lib.CompressAndEncryptDataToSingleRecipient(Text("secret"), user, EncryptionAlgorithm.Des, EncryptionKeyLength.KeyLengthMaximum, Pkcs7EncodingType.Base64, Encoding.ASCII, padded);
             string armoured = Encoding.ASCII.GetString(padded.ToArray());
             Assert.StartsWith("-----BEGIN PKCS7-----", armoured);
+            Assert.EndsWith("\n-----END PKCS7-----" + Environment.NewLine, armoured);
             Assert.Equal("1.3.14.3.2.7", Enveloped(Convert.FromBase64String(armoured.Replace("-----BEGIN PKCS7-----", "").Replace("-----END PKCS7-----", ""))).ContentEncryptionAlgorithm.Oid.Value);
         }
 

@@ -96,10 +96,10 @@ namespace Sunny.Tests
         public void ModifyNodeNameRenamesOpenAndCloseTagsOrRefusesBlankNames()
         {
             string file = Path.GetTempFileName();
-            File.WriteAllText(file, "<r>\n<old>1</old>\n</r>");
+            File.WriteAllText(file, "<r>\n<old>line one\nline two</old>\n</r>");
 
             Assert.Equal(ResultStatus.Success, XMLHelperUtility.Modify_XmlNodeName("old", "new", file).Status);
-            Assert.Equal(new[] { "1" }, XMLHelperUtility.GetSpecialNodeValues("/r/new", file));
+            Assert.Equal(new[] { "line one\nline two" }, XMLHelperUtility.GetSpecialNodeValues("/r/new", file));
 
             ResultMessage blank = XMLHelperUtility.Modify_XmlNodeName(" ", "new", file);
             Assert.Equal(ResultStatus.Failed, blank.Status);
@@ -112,9 +112,19 @@ namespace Sunny.Tests
             var source = new XmlSerializableDictionary<string, int> { { "a", 1 }, { "b", 2 } };
             string xml = XMLSerializerHelper.SerializeToMemory(source);
 
+            var written = new System.Xml.XmlDocument();
+            written.LoadXml(xml);
+            Assert.Equal("2", written.SelectSingleNode("//item[key/string='b']/value/int").InnerText);
+
             var back = XMLSerializerHelper.DeserializeFromMemory<XmlSerializableDictionary<string, int>>(xml);
             Assert.Equal(2, back["b"]);
             Assert.Equal(2, back.Count);
+
+            // XmlSerializer refuses a Dictionary: written and read back through the DataContractSerializer
+            var counts = new Dictionary<string, int> { { "a", 1 } };
+            string fallback = XMLSerializerHelper.SerializeToMemory(counts, counts.GetType());
+            Assert.Equal(1, XMLSerializerHelper.DeserializeFromMemory<Dictionary<string, int>>(fallback)["a"]);
+            Assert.Equal(1, ((Dictionary<string, int>)XMLSerializerHelper.DeserializeFromMemory(fallback, counts.GetType()))["a"]);
         }
     }
 

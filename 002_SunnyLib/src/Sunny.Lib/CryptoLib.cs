@@ -605,7 +605,7 @@ namespace Sunny.Lib
 		{
 			System.Text.StringBuilder sb = new StringBuilder();
 			sb.AppendLine(CryptoLib.beginPkcs7Padding);
-			sb.Append(inputString);
+			sb.AppendLine(inputString);
 			sb.AppendLine(CryptoLib.endPkcs7Padding);
 			return sb.ToString();
 		}

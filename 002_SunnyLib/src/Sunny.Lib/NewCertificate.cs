@@ -41,7 +41,7 @@ namespace Sunny.Lib
 		/// <returns>A String containing the Subject and issuing entities of this Certificate</returns>
 		override public string ToString()
 		{
-			return string.Format("Subject: {0} Issuer: {1}", this.certificate.SubjectName, this.certificate.IssuerName);
+			return string.Format("Subject: {0} Issuer: {1}", this.certificate.Subject, this.certificate.Issuer);
 		}
 
 		/// <summary>

@@ -134,16 +134,6 @@ namespace Sunny.Lib
                 return errMsg.ToString();
             }
 
-            int code = value1.GetHashCode();
-            if (hashCodeSet.ContainsKey(code))
-            {
-                return string.Empty;
-            }
-            else
-            {
-                hashCodeSet.Add(code, value1);
-            }
-
             if (t.IsPrimitive || t.FullName.Equals("System.String") || t.FullName.Equals("System.DateTime"))
             {
                 if (!value1.Equals(value2))
@@ -152,6 +142,16 @@ namespace Sunny.Lib
                 }
 
                 return errMsg.ToString();
+            }
+
+            int code = value1.GetHashCode();
+            if (hashCodeSet.ContainsKey(code))
+            {
+                return string.Empty;
+            }
+            else
+            {
+                hashCodeSet.Add(code, value1);
             }
 
             if (t.IsGenericType)

@@ -1,6 +1,6 @@
 namespace Sunny.Lib
 {
-    public class TestSectionHandler : CustomerConfigurationSectionHandler<TestCertConfiguration>
+    public class TestSectionHandler : CustomerConfigurationSectionHandler<TestConfiguration>
     {
         public const string GroupName = "TestGroup";
         private static string typeAndAssamblyName = string.Empty;

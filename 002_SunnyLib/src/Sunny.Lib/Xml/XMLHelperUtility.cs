@@ -213,7 +213,7 @@ namespace Sunny.Lib
                         text = text.Replace(oldNameForXmlFLagsClose, newNameForXmlFlagsClose);
                         isReplace = true;
                     }
-                    sb.Append(text);
+                    sb.AppendLine(text);
                 }
                 sr.Dispose();
                 if (isReplace)

@@ -103,7 +103,7 @@ namespace Sunny.Lib
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
                 return (T)xmlSerializer.Deserialize(stream);
             }
-            catch (InvalidOperationException)
+            catch (Exception)
             {
                 stream.Position = 0;
                 DataContractSerializer dataContractSerializer = new DataContractSerializer(typeof(T));
@@ -121,7 +121,7 @@ namespace Sunny.Lib
                 XmlSerializer xmlSerializer = new XmlSerializer(type);
                 return xmlSerializer.Deserialize(stream);
             }
-            catch (InvalidOperationException)
+            catch (Exception)
             {
                 stream.Position = 0;
                 DataContractSerializer dataContractSerializer = new DataContractSerializer(type);
@@ -196,7 +196,7 @@ namespace Sunny.Lib
     {
         const string ItemNodeName = "item";
         const string KeyNodeName = "key";
-        const string ValueNodeName = "key";
+        const string ValueNodeName = "value";
 
         public XmlSerializableDictionary(IDictionary<TKey, TValue> source) : base(source) { }
         public XmlSerializableDictionary() : base() { }
@@ -255,7 +255,7 @@ namespace Sunny.Lib
                 keySerializer.Serialize(writer, key);
                 writer.WriteEndElement();
 
-                writer.WriteStartElement(KeyNodeName);
+                writer.WriteStartElement(ValueNodeName);
                 TValue value = this[key];
                 valueSerializer.Serialize(writer, value);
                 writer.WriteEndElement();

@@ -98,7 +98,7 @@ namespace Sunny.Lib
             }
 
             //需要的列按头部顺序对应解析出的值
-            string[] needColumns = ParseTextFileHelper.HeaderColumnList.Where(h => ParseTextFileHelper.NeedHeaderColumnList.Any(s => h.Equals(s, StringComparison.OrdinalIgnoreCase))).ToArray();
+            string[] needColumns = ParseTextFileHelper.HeaderColumnList.Select(h => ParseTextFileHelper.NeedHeaderColumnList.FirstOrDefault(s => h.Equals(s, StringComparison.OrdinalIgnoreCase))).Where(s => s != null).ToArray();
             T t = new T();
             for (int k = 0; k < columnValues.Length; k++)
             {
