@@ -214,6 +214,7 @@ namespace Sunny.Tests
             {
                 using (var main = new Main())
                 {
+                    main.Show();
                     TabControl tabs = Tabs(main);
                     tabs.SelectedTab = tabs.TabPages["Tools"];
                     ProgramFiles.Write("Tools", "ToolInfos", ProgramFiles.Tool("1", "a.exe", "A", "/tmp") + ProgramFiles.Tool("2", "b.exe", "B", "/tmp"));
@@ -306,8 +307,11 @@ namespace Sunny.Tests
                     SendMessage(main, WM_SYSCOMMAND, 0xF020);
                     Assert.False(main.Visible);
                     Gui.Call(main, "conMenuShow_Click");
+                    // The close button as Mono sends it: SC_CLOSE, then WM_CLOSE
                     SendMessage(main, WM_SYSCOMMAND, 0xF060);
+                    main.Close();
                     Assert.False(main.Visible);
+                    Assert.False(main.IsDisposed);
                     Gui.Call(main, "conMenuShow_Click");
                     Gui.Call(main, "conMenuHide_Click");
                     Assert.False(main.Visible);
@@ -329,6 +333,8 @@ namespace Sunny.Tests
                     Assert.Equal(new[] { "Are you sure to exit 'Sunny Assistant'？" }, Gui.Answering(DialogResult.Cancel, () => SendMessage(main, WM_HOTKEY, 102)));
                     Assert.Equal(new[] { "Are you sure quit？" }, Gui.Answering(DialogResult.Cancel, () => Gui.Call(main, "conMenuExit_Click")));
                     Assert.True(main.Visible);
+                    Gui.Answering(DialogResult.OK, () => Gui.Call(main, "conMenuExit_Click"));
+                    Assert.True(main.IsDisposed);
                 }
             });
         }

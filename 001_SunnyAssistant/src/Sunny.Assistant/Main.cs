@@ -38,6 +38,7 @@ namespace Sunny.Assistant
         private void LoadAllPageContent()
         {
             //先清空全部Panel
+            this.tabContainer.SelectedIndex = -1; // Mono 的 TabControl 清空时仍持有旧的选中索引，先取消选中
             this.tabContainer.TabPages.Clear();
             //获取根目录
             string rootFullPath = string.Format(Const.Root_ConfigFile_FullPath, Const.RootXmlName);
@@ -158,6 +159,17 @@ namespace Sunny.Assistant
             }
             else
                 base.WndProc(ref m);
+        }
+
+        // Mono 在 SC_CLOSE 之后仍发送 WM_CLOSE：用户关闭时同样隐藏到托盘
+        protected override void OnFormClosing(FormClosingEventArgs e)
+        {
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                this.Hide();
+            }
+            base.OnFormClosing(e);
         }
         
 
