@@ -32,6 +32,7 @@ namespace Sunny.Tests
                 bool valid = user.Verify();
                 X509Certificate2Collection found = CertificateHelper.GetCertificate2CollectionFromCertStore(UserSubject, X509FindType.FindBySubjectName, StoreName.Root, StoreLocation.CurrentUser);
                 Assert.Equal(valid ? 1 : 0, found.Count);
+                Assert.Null(CertificateHelper.GetCertificate2FromCertStore(UserSubject, X509FindType.FindByTimeValid, StoreName.Root, StoreLocation.CurrentUser));
 
                 if (valid)
                 {
@@ -80,17 +81,17 @@ namespace Sunny.Tests
         {
             X509Certificate2 user = TestCerts.Load("user");
             string errors = null;
-            Assert.False(CertificateHelper.VerifyCert2(user, X509VerificationFlags.AllowUnknownCertificateAuthority, ref errors));
+            Assert.False(CertificateHelper.VerifyCert2(user, X509VerificationFlags.NoFlag, ref errors));
             Assert.StartsWith("One or more certificate validation checks failed:", errors);
 
             string withoutRoot = null;
-            Assert.False(CertificateHelper.VerifyCert2(user, X509VerificationFlags.AllowUnknownCertificateAuthority, ref withoutRoot, false));
+            Assert.True(CertificateHelper.VerifyCert2(user, X509VerificationFlags.NoFlag, ref withoutRoot, false));
             Assert.Null(withoutRoot);
 
             using (new TrustedTestUser())
             {
                 string none = null;
-                Assert.True(CertificateHelper.VerifyCert2(user, X509VerificationFlags.AllowUnknownCertificateAuthority, ref none));
+                Assert.True(CertificateHelper.VerifyCert2(user, X509VerificationFlags.NoFlag, ref none));
             }
         }
 

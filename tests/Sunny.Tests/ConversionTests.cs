@@ -40,6 +40,24 @@ namespace Sunny.Tests
         public string City { get; set; }
     }
 
+    public class Order
+    {
+        public decimal Price { get; set; }
+        public DayOfWeek Day { get; set; }
+        public Guid Key { get; set; }
+        public int? First { get; set; }
+        public int? Second { get; set; }
+        public List<string> Lines { get; set; }
+        public IDictionary<string, int> Counts { get; set; }
+        public int[] Numbers { get; set; }
+    }
+
+    public class OrderView
+    {
+        public Dictionary<string, int> Counts { get; set; }
+        public List<int> Numbers { get; set; }
+    }
+
     public class ConversionTests
     {
         [Fact]
@@ -69,6 +87,10 @@ namespace Sunny.Tests
             Assert.Equal("X", view.Home.City);
             Assert.Equal(new[] { "a" }, view.Tags);
             Assert.Null(ConvertHelper.ConvertTo<Person, PersonView>(null));
+
+            OrderView order = ConvertHelper.ConvertTo<Order, OrderView>(new Order { Counts = new Dictionary<string, int> { { "a", 1 } }, Numbers = new[] { 1, 2 } });
+            Assert.Equal(1, order.Counts["a"]);
+            Assert.Equal(new[] { 1, 2 }, order.Numbers);
         }
 
         [Fact]
@@ -84,6 +106,17 @@ namespace Sunny.Tests
             Assert.Contains("[Root].Note: 'Ann!=Bob'", ConvertHelper.ValueEqual(new Person { Name = "Ann", Note = "Ann" }, new Person { Name = "Ann", Note = "Bob" }));
             Assert.Equal("", ConvertHelper.ValueEqual(a, new Person { Name = "Ann", Age = 3, Home = new Address { City = "X" } }));
             Assert.Contains("One or both of object is null.", ConvertHelper.ValueEqual(a, null));
+            Assert.Contains("[Root].Tags[1]: One or both of object is null.", ConvertHelper.ValueEqual(new Person { Tags = new[] { "a", "b" } }, new Person { Tags = new[] { "a" } }));
+
+            string orders = ConvertHelper.ValueEqual(
+                new Order { Price = 1m, Day = DayOfWeek.Monday, Key = Guid.Empty, First = 5, Second = 5, Lines = new List<string> { "a" } },
+                new Order { Price = 2m, Day = DayOfWeek.Friday, Key = Guid.NewGuid(), First = 5, Second = 6, Lines = new List<string> { "a", "b" } });
+            Assert.Contains("[Root].Price: '1!=2'", orders);
+            Assert.Contains("[Root].Day: 'Monday!=Friday'", orders);
+            Assert.Contains("[Root].Key: '00000000-0000-0000-0000-000000000000!=", orders);
+            Assert.Contains("[Root].Second: '5!=6'", orders);
+            Assert.Contains("[Root].Lines[1]: One or both of object is null.", orders);
+            Assert.DoesNotContain("First", orders);
         }
 
         [Fact]
@@ -102,6 +135,7 @@ namespace Sunny.Tests
             Assert.Equal("a", oldOne.Note);
             Assert.Equal("", ConvertHelper.GetDiff(oldOne, oldOne, out changed));
             Assert.False(changed);
+            Assert.Equal("Price值由[1]改成[2];Day值由[Sunday]改成[Friday]", ConvertHelper.GetDiff(new Order { Price = 1m }, new Order { Price = 2m, Day = DayOfWeek.Friday }, out changed));
         }
 
         [Fact]
@@ -140,6 +174,7 @@ namespace Sunny.Tests
             ReflectionHelper.SetPropertyValue(person, "Age", "42");
             Assert.Equal("42", ReflectionHelper.GetPropertyValue(person, "Age"));
             Assert.Equal("", ReflectionHelper.GetPropertyValue(person, "Missing"));
+            Assert.Equal("", ReflectionHelper.GetPropertyValue(person, "Name"));
 
             Dictionary<string, object> pairs = ReflectionHelper.GetPropertiesKeyValuePairs(person, BindingFlags.Public | BindingFlags.Instance);
             Assert.Equal(42, pairs["Age"]);

@@ -86,6 +86,8 @@ namespace Sunny.Tests
             public bool Active { get; set; }
             public DayOfWeek Day { get; set; }
             public Address Home { get; set; }
+            public DateTime Born { get; set; }
+            public object Tag { get; set; }
         }
 
         [Fact]
@@ -94,17 +96,19 @@ namespace Sunny.Tests
             var panel = new Panel();
             var inner = new Panel();
             panel.Controls.Add(inner);
-            foreach (string name in new[] { "ctrl_Name", "ctrl_Age", "ctrl_Home_City" })
+            foreach (string name in new[] { "ctrl_Name", "ctrl_Age", "ctrl_Home_City", "ctrl_Born" })
             {
                 inner.Controls.Add(new TextBox { Name = name });
             }
             panel.Controls.Add(new ComboBox { Name = "ctrl_Day" });
-            var active = new CheckBox { Name = "ctrl_Active", Checked = true };
+            var active = new CheckBox { Name = "ctrl_Active" };
             panel.Controls.Add(active);
 
-            UIHelper.BindDataToPanel(new Model { Name = "Ann", Age = 30, Day = DayOfWeek.Friday, Home = new Address { City = "X" } }, panel);
+            var born = new DateTime(2000, 1, 2);
+            UIHelper.BindDataToPanel(new Model { Name = "Ann", Age = 30, Active = true, Day = DayOfWeek.Friday, Home = new Address { City = "X" }, Born = born }, panel);
             Assert.Equal("X", panel.Controls.Find("ctrl_Home_City", true)[0].Text);
             Assert.Equal("Friday", panel.Controls.Find("ctrl_Day", true)[0].Text);
+            Assert.True(active.Checked);
 
             panel.Controls.Find("ctrl_Age", true)[0].Text = " 31 ";
             Model back = UIHelper.GetDataFromPanel<Model>(panel);
@@ -113,6 +117,11 @@ namespace Sunny.Tests
             Assert.True(back.Active);
             Assert.Equal(DayOfWeek.Friday, back.Day);
             Assert.Equal("X", back.Home.City);
+            Assert.Equal(born, back.Born);
+
+            UIHelper.BindDataToPanel(new Model(), panel);
+            Assert.Equal("", panel.Controls.Find("ctrl_Name", true)[0].Text);
+            Assert.False(active.Checked);
         }
     }
 
@@ -190,13 +199,19 @@ namespace Sunny.Tests
                 using (new PerfTraceScope("save"))
                 {
                 }
-                PerfTracer.Flush("api", Guid.NewGuid(), "partner");
+                Guid guid = Guid.NewGuid();
+                PerfTracer.Flush("api", guid, "partner");
 
-                string log = TodaysLog(folder);
-                Assert.StartsWith("load, st:", log);
-                Assert.Contains("save, st:", log);
-                Assert.Contains(", L:", log);
+                string[] log = TodaysLog(folder).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                Assert.Matches(@"^\[Verbose\] tag, api:api, partner:partner, L:\d+, guid:" + guid + "$", log[0]);
+                Assert.StartsWith("load, st:", log[1]);
+                Assert.StartsWith("save, st:", log[2]);
+                Assert.Contains(", L:", log[2]);
                 Assert.Equal(0, PerfTracer.GetElapsedMillisecond());
+
+                PerfTracer.Init(-1, "slow");
+                PerfTracer.Flush("api", guid, "partner");
+                Assert.Contains("[Warning] slow, api:api", TodaysLog(folder));
             }
             finally
             {

@@ -49,12 +49,16 @@ namespace Sunny.Tests
         }
 
         [Fact]
-        public void AddUnderAMissingParentLeavesTheFileAlone()
+        public void AddOrUpdateOfAMissingNodeFailsAndLeavesTheFileAlone()
         {
             string file = ToolsFile();
             string before = File.ReadAllText(file);
 
-            Assert.Equal(ResultStatus.Success, XMLHelper.Add(new ToolInfo { Id = "1" }, file, "/Nothing").Status);
+            foreach (ResultMessage result in new[] { XMLHelper.Add(new ToolInfo { Id = "1" }, file, "/Nothing"), XMLHelper.Update(new ToolInfo { Id = "1" }, file, "/Nothing") })
+            {
+                Assert.Equal(ResultStatus.Failed, result.Status);
+                Assert.Equal("/Nothing not exist in " + file, result.ResultDescription);
+            }
             Assert.Equal(before, File.ReadAllText(file));
         }
 
@@ -96,10 +100,11 @@ namespace Sunny.Tests
         public void ModifyNodeNameRenamesOpenAndCloseTagsOrRefusesBlankNames()
         {
             string file = Path.GetTempFileName();
-            File.WriteAllText(file, "<r>\n<old>line one\nline two</old>\n</r>");
+            File.WriteAllText(file, "<r>\n<old>line one\nline two</old><older a=\"1\">x</older><old/>\n</r>");
 
             Assert.Equal(ResultStatus.Success, XMLHelperUtility.Modify_XmlNodeName("old", "new", file).Status);
-            Assert.Equal(new[] { "line one\nline two" }, XMLHelperUtility.GetSpecialNodeValues("/r/new", file));
+            Assert.Equal(new[] { "line one\nline two", "" }, XMLHelperUtility.GetSpecialNodeValues("/r/new", file));
+            Assert.Equal(new[] { "x" }, XMLHelperUtility.GetSpecialNodeValues("/r/older", file));
 
             ResultMessage blank = XMLHelperUtility.Modify_XmlNodeName(" ", "new", file);
             Assert.Equal(ResultStatus.Failed, blank.Status);

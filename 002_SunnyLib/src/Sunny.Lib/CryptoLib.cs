@@ -263,8 +263,7 @@ namespace Sunny.Lib
 			CheckEncodingType("outputEncoding", outputEncoding);
 
 			//Read the content off the stream.
-			byte[] contentBuffer = new byte[inputStream.Length];
-			int readLength = inputStream.Read(contentBuffer, 0, contentBuffer.Length);
+			byte[] contentBuffer = ReadBytesFromStream(inputStream, true, System.Text.Encoding.Unicode);
 			using (MemoryStream gzipOutputStream = new MemoryStream())
 			{
 				//GZip the Stream Data
@@ -582,7 +581,7 @@ namespace Sunny.Lib
 
 			EnvelopedCms request = new EnvelopedCms();
 			request.Decode(inputContent);
-			request.Decrypt(request.RecipientInfos[0]);
+			request.Decrypt();
 
 			outputContent = request.ContentInfo.Content;
 		}
@@ -640,8 +639,12 @@ namespace Sunny.Lib
 			//In case of Binary 0's are valid so we allocate and read the content directly.
 			else
 			{
-				byte[] returnBuffer = new byte[inputStream.Length];
-				inputStream.Read(returnBuffer, 0, (int)inputStream.Length);
+				byte[] returnBuffer = new byte[inputStream.Length - inputStream.Position];
+				int readLength = 0, count;
+				while (readLength < returnBuffer.Length && (count = inputStream.Read(returnBuffer, readLength, returnBuffer.Length - readLength)) > 0)
+				{
+					readLength += count;
+				}
 				return returnBuffer;
 			}
 		}

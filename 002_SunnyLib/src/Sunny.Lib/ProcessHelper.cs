@@ -43,6 +43,7 @@ namespace Sunny.Lib
             foreach (Process process in Process.GetProcessesByName(Path.GetFileNameWithoutExtension(name)))
             {
                 process.Kill();
+                process.Dispose();
             }
         }
     }

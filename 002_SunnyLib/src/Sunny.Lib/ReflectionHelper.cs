@@ -53,7 +53,7 @@ namespace Sunny.Lib
             PropertyInfo pi = t.GetProperty(propertyName);
             if (pi != null)
             {
-                propertyValue = pi.GetValue(instance, null).ToString();
+                propertyValue = Convert.ToString(pi.GetValue(instance, null));
             }
             else
             {
@@ -79,7 +79,7 @@ namespace Sunny.Lib
 
             Type t = instance.GetType();
             PropertyInfo pi = t.GetProperty(propertyName);
-            if (pi != null && propertyValue != null)
+            if (pi != null)
             {
                 t.GetProperty(propertyName).SetValue(instance, ConvertHelper.ChangeType(pi.PropertyType, propertyValue), null);
             }

@@ -34,12 +34,13 @@ namespace Sunny.Lib
                 return null;
             }
 
-            RegistryKey findKey = FindKey(root, subKeyPath);
+            RegistryKey findKey = FindKey(root, subKeyPath, false);
             if (findKey == null)
             {
                 return null;
             }
             object value = findKey.GetValue(findName);//获取键值
+            findKey.Close();
 
             return value;
         }
@@ -74,6 +75,7 @@ namespace Sunny.Lib
             if (findKey != null)
             {
                 findKey.SetValue(name, value);//插入一个值
+                findKey.Close();
 
                 isSuccess = true;
             }
@@ -108,6 +110,7 @@ namespace Sunny.Lib
                 {
                     findKey.DeleteValue(name);
                 }
+                findKey.Close();
 
                 isSuccess = true;
             }
@@ -144,6 +147,7 @@ namespace Sunny.Lib
             if (findKey != null)
             {
                 findKey.SetValue(name, newValue);
+                findKey.Close();
 
                 isSuccess = true;
             }
@@ -156,8 +160,9 @@ namespace Sunny.Lib
         /// </summary>
         /// <param name="root">主键</param>
         /// <param name="subKeyPath">主键下的子路径</param>
+        /// <param name="writable">是否以可写方式打开</param>
         /// <returns></returns>
-        private static RegistryKey FindKey(string root, string subKeyPath)
+        private static RegistryKey FindKey(string root, string subKeyPath, bool writable = true)
         {
             if (string.IsNullOrEmpty(root))
             {
@@ -174,7 +179,7 @@ namespace Sunny.Lib
                 return null;
             }
             
-            RegistryKey findKey = rootKey.OpenSubKey(subKeyPath, true);//找到您要操作的键值
+            RegistryKey findKey = rootKey.OpenSubKey(subKeyPath, writable);//找到您要操作的键值
 
             return findKey;
         }

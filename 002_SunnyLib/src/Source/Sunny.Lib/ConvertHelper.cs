@@ -134,7 +134,8 @@ namespace Sunny.Lib
                 return errMsg.ToString();
             }
 
-            if (t.IsPrimitive || t.FullName.Equals("System.String") || t.FullName.Equals("System.DateTime"))
+            if (t.IsPrimitive || t.IsEnum || t.FullName.Equals("System.String") || t.FullName.Equals("System.DateTime") || t.FullName.Equals("System.Decimal") || t.FullName.Equals("System.Guid")
+                || Nullable.GetUnderlyingType(t) != null)
             {
                 if (!value1.Equals(value2))
                 {
@@ -168,25 +169,25 @@ namespace Sunny.Lib
                     return errMsg.ToString();
                 }
 
-                if (gt == typeof(IDictionary<,>) || gt == typeof(IEnumerable<>) || gt == typeof(ICollection<>) || gt == typeof(IList<>))
+                if (gt == typeof(IDictionary<,>) || gt == typeof(IEnumerable<>) || gt == typeof(ICollection<>) || gt == typeof(IList<>) || value1 is IEnumerable)
                 {
                     var i1 = (value1 as IEnumerable).GetEnumerator();
                     var i2 = (value2 as IEnumerable).GetEnumerator();
                     int j = 0;
                     while (i1.MoveNext())
                     {
-                        while (i2.MoveNext())
+                        var str = internalValueEqual<object>(i1.Current, i2.MoveNext() ? i2.Current : null, argType, string.Format("{0}[{1}]", propertyName, j), root1, hashCodeSet);
+                        if (!string.IsNullOrEmpty(str))
                         {
-                            var str = internalValueEqual<object>(i1.Current, i2.Current, argType, string.Format("{0}[{1}]", propertyName, j), root1, hashCodeSet);
-                            if (!string.IsNullOrEmpty(str))
-                            {
-                                errMsg.AppendLine(str);
-                            }
-
-                            break;
+                            errMsg.AppendLine(str);
                         }
 
                         j++;
+                    }
+
+                    while (i2.MoveNext())
+                    {
+                        errMsg.AppendLine(internalValueEqual<object>(null, i2.Current, argType, string.Format("{0}[{1}]", propertyName, j++), root1, hashCodeSet));
                     }
 
                     return errMsg.ToString();
@@ -268,7 +269,7 @@ namespace Sunny.Lib
                     bool changed = false;
                     var pt = newValue.GetType();
                     var pTypeFullName = pt.FullName;
-                    if (pt.IsPrimitive || pTypeFullName.Equals("System.String"))//基本数据类型
+                    if (pt.IsPrimitive || pt.IsEnum || pTypeFullName.Equals("System.String") || pTypeFullName.Equals("System.Decimal") || pTypeFullName.Equals("System.Guid"))//基本数据类型
                     {
                         if (!newValue.Equals(oldValue))
                         {
@@ -490,7 +491,7 @@ namespace Sunny.Lib
                 {
                     object tValue = CreateComplexModel(typeTo);
 
-                    Type argFType = typeFrom.GetGenericArguments()[0];
+                    Type argFType = typeFrom.IsArray ? typeFrom.GetElementType() : typeFrom.GetGenericArguments()[0];
                     Type argTType = typeTo.GetGenericArguments()[0];
                     int code = fValue.GetHashCode();
                     if (hashCodeSet.ContainsKey(code))
@@ -500,6 +501,17 @@ namespace Sunny.Lib
                     else
                     {
                         hashCodeSet.Add(code, tValue);
+                    }
+
+                    if (tValue is IDictionary)
+                    {
+                        IDictionaryEnumerator d1 = ((IDictionary)fValue).GetEnumerator();
+                        while (d1.MoveNext())
+                        {
+                            ((IDictionary)tValue).Add(internalConvert(d1.Key, argFType, argTType, hashCodeSet), internalConvert(d1.Value, typeFrom.GetGenericArguments()[1], typeTo.GetGenericArguments()[1], hashCodeSet));
+                        }
+
+                        return tValue;
                     }
 
                     IEnumerator i1 = ((IEnumerable)fValue).GetEnumerator();

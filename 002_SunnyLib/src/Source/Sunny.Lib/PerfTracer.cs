@@ -155,7 +155,7 @@ namespace Sunny.Lib
         {
             Logger.DefaultFileLogger.WithHeader = false;
             Logger.DefaultFileLogger.FilePath = @"D:\PerfTracer";
-            Logger.DefaultFileLogger.LogInformation(GetStringBuilder().ToString());
+            Logger.DefaultFileLogger.LogInformation(string.Format("[{0}] {1}, api:{2}, partner:{3}, L:{4}, guid:{5}{6}{7}", level, _tracerTag, apiName, partnerName, latency, trackingGuid, Environment.NewLine, GetStringBuilder()));
         }
     }
 }

@@ -89,6 +89,7 @@ namespace Sunny.Lib
             }
 
             evtLog.WriteEntry(message, this.GetLogEntryType(eventInfo.EventLevel), windowEventID);
+            evtLog.Dispose();
         }
 
         /// <summary>

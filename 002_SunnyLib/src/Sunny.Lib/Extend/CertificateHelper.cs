@@ -66,7 +66,7 @@ namespace Sunny.Lib
         {
             X509Certificate2 result = null;
             X509Certificate2Collection resultSet = CertificateHelper.GetCertificate2CollectionFromCertStore(keyValue, findType, storeName, storeLocation);
-            if (resultSet.Count > 0)
+            if (null != resultSet && resultSet.Count > 0)
             {
                 result = resultSet[0];
             }
@@ -200,11 +200,10 @@ namespace Sunny.Lib
         {
             bool result = true;
             X509Chain objX509Chain = new X509Chain();
-            objX509Chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags ^ (flags);
+            objX509Chain.ChainPolicy.VerificationFlags = flags;
             objX509Chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
             if (!objX509Chain.Build(cert))
             {
-                result = false;
                 StringBuilder errorBuilder = new StringBuilder();
                 if (objX509Chain.ChainStatus != null)
                 {
@@ -225,6 +224,7 @@ namespace Sunny.Lib
                 }
                 if (0 < errorBuilder.Length)
                 {
+                    result = false;
                     string commonError = "One or more certificate validation checks failed:";
                     errorInfo = commonError + errorBuilder.ToString();
                 }
@@ -244,7 +244,7 @@ namespace Sunny.Lib
             }
             foreach (X509Extension extension in cert.Extensions)
             {
-                if (string.Equals(extension.Oid.FriendlyName, "Basic Constraints", StringComparison.Ordinal))
+                if (string.Equals(extension.Oid.Value, "2.5.29.19", StringComparison.Ordinal))
                 {
                     X509BasicConstraintsExtension constraint = extension as X509BasicConstraintsExtension;
                     if (constraint != null)

@@ -111,8 +111,9 @@ namespace Sunny.Lib
             {
                 return System.Configuration.ConfigurationSettings.GetConfig(sectionPath);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                DefaultFileLogger.LogError(ex);
                 return null;
             }
         }

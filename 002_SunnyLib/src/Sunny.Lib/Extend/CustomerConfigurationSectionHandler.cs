@@ -53,7 +53,11 @@ namespace Sunny.Lib
         {
             Configuration config;
             config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            var temp = GetConfigurationObject(sectionGroupName, sectionName);
+            if (null == config.SectionGroups[sectionGroupName])
+            {
+                config.SectionGroups.Add(sectionGroupName, new ConfigurationSectionGroup());
+            }
+            var temp = config.SectionGroups[sectionGroupName].Sections[sectionName];
             if (null != temp)
             {
                 config.SectionGroups[sectionGroupName].Sections.Remove(sectionName);
@@ -105,6 +109,10 @@ namespace Sunny.Lib
             else
             {
                 ConfigurationSectionGroup sectionGroup = cfg.SectionGroups[sectionGroupName];
+                if (null == sectionGroup)
+                {
+                    return null;
+                }
                 foreach (var section in sectionGroup.Sections)
                 {
                     var configSection = (ConfigurationSection)section;

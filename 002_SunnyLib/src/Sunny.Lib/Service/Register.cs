@@ -402,10 +402,11 @@ namespace Sunny.Lib
                 if (openRegKey != null)
                 {
                     openRegKey.SetValue("Start", runType);
+                    openRegKey.Close();
                 }
                 #endregion
 
-                return true;
+                return openRegKey != null;
             }
             finally
             {
@@ -424,10 +425,11 @@ namespace Sunny.Lib
             try
             {
                 #region registry operator
-                RegistryKey openRegKey = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Services\\" + serverName, true);
+                RegistryKey openRegKey = Registry.LocalMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Services\\" + serverName, false);
                 if (openRegKey != null)
                 {
                     str = openRegKey.GetValue("Start").ToString();
+                    openRegKey.Close();
                 }
                 #endregion
             }
@@ -463,6 +465,10 @@ namespace Sunny.Lib
             {
                 return false;
             }
+            finally
+            {
+                serviceController.Dispose();
+            }
         }
 
         /// <summary>
@@ -475,6 +481,10 @@ namespace Sunny.Lib
             ServiceController serviceController = new ServiceController(serverName);
             try
             {
+                if (serviceController.Status.Equals(ServiceControllerStatus.StopPending))
+                {
+                    serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
+                }
                 if (serviceController.Status.Equals(ServiceControllerStatus.Stopped) ||
                             serviceController.Status.Equals(ServiceControllerStatus.StopPending))
                 {
@@ -493,6 +503,10 @@ namespace Sunny.Lib
             catch
             {
                 return false;
+            }
+            finally
+            {
+                serviceController.Dispose();
             }
         }
 
@@ -517,6 +531,10 @@ namespace Sunny.Lib
             catch
             {
                 return false;
+            }
+            finally
+            {
+                serviceController.Dispose();
             }
         }
 

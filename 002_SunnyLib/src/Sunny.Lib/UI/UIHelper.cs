@@ -46,7 +46,7 @@ namespace Sunny.Lib
         /// <param name="preFix"></param>
         public static void InternelBindDataToPanel(PropertyInfo property, object record, Panel panel, string preFix)
         {
-            if (property.PropertyType.IsPrimitive || property.PropertyType.FullName == "System.String" || property.PropertyType.BaseType.FullName == "System.Enum")
+            if (property.PropertyType.IsPrimitive || property.PropertyType.FullName == "System.String" || property.PropertyType.FullName == "System.DateTime" || property.PropertyType.IsEnum)
             {
                 Control[] controls = panel.Controls.Find(preFix, true);
                 if (controls != null && controls.Count() > 0)
@@ -55,9 +55,13 @@ namespace Sunny.Lib
                     {
                         try
                         {
-                            controls[0].Text = record.ToString();
+                            controls[0].Text = Convert.ToString(record);
                         }
                         catch { }
+                    }
+                    else if (controls[0] is CheckBox)// 显示CheckBox选中状态
+                    {
+                        (controls[0] as CheckBox).Checked = Convert.ToBoolean(record);
                     }
                 }
             }
@@ -88,14 +92,14 @@ namespace Sunny.Lib
         {
             Type type = typeof(T);
 
-            T record = default(T) != null ? default(T) : new T();
+            object record = default(T) != null ? default(T) : new T();
             PropertyInfo[] propertyInfos = type.GetProperties();
             foreach (PropertyInfo pro in propertyInfos)
             {
                 InternelGetDataFromPanel(pro, record, panel, string.Format("{0}{1}", ControlNamePreFix, pro.Name));
             }
 
-            return record;
+            return (T)record;
         }
 
         /// <summary>
@@ -107,7 +111,7 @@ namespace Sunny.Lib
         /// <param name="preFix"></param>
         public static void InternelGetDataFromPanel(PropertyInfo property, object record, Panel panel, string preFix)
         {
-            if (property.PropertyType.IsPrimitive || property.PropertyType.FullName == "System.String" || property.PropertyType.BaseType.FullName == "System.Enum")
+            if (property.PropertyType.IsPrimitive || property.PropertyType.FullName == "System.String" || property.PropertyType.FullName == "System.DateTime" || property.PropertyType.IsEnum)
             {
                 Control[] controls = panel.Controls.Find(preFix, true); // 可以搜索里面嵌套的基元值
                 if (controls != null && controls.Count() > 0)

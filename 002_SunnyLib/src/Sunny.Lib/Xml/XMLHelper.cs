@@ -46,6 +46,11 @@ namespace Sunny.Lib
                 parentNode.AppendChild(newObjNode);
                 needSave = true;
             }
+            else
+            {
+                result.Status = ResultStatus.Failed;
+                result.ResultDescription = string.Format("{0} not exist in {1}", xpath, xmlFileFullPath);
+            }
 
             if (needSave)
             {
@@ -91,6 +96,11 @@ namespace Sunny.Lib
             {
                 parentNode.InnerXml = newObjNode;
                 needSave = true;
+            }
+            else
+            {
+                result.Status = ResultStatus.Failed;
+                result.ResultDescription = string.Format("{0} not exist in {1}", xpath, xmlFileFullPath);
             }
 
             if (needSave)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 namespace Sunny.Lib
@@ -192,8 +193,9 @@ namespace Sunny.Lib
                 StreamReader sr = new StreamReader(xmlFileFullPath);
                 string text;
 
-                string oldNameForXmlFlags = "<" + oldName;
-                string oldNameForXmlFLagsClose = "</" + oldName;
+                // the name ends at a space, '/', '>' or the end of the line: longer names that begin with it stay
+                Regex oldNameForXmlFlags = new Regex("<" + Regex.Escape(oldName) + @"(?=[\s/>]|$)");
+                Regex oldNameForXmlFLagsClose = new Regex("</" + Regex.Escape(oldName) + @"(?=[\s>]|$)");
 
                 string newNameForXmlFlags = "<" + newName;
                 string newNameForXmlFlagsClose = "</" + newName;
@@ -203,14 +205,14 @@ namespace Sunny.Lib
                 StringBuilder sb = new StringBuilder();
                 while ((text = sr.ReadLine()) != null)
                 {
-                    if (text.IndexOf(oldNameForXmlFlags) >= 0)
+                    if (oldNameForXmlFlags.IsMatch(text))
                     {
-                        text = text.Replace(oldNameForXmlFlags, newNameForXmlFlags);
+                        text = oldNameForXmlFlags.Replace(text, newNameForXmlFlags);
                         isReplace = true;
                     }
-                    if (text.IndexOf(oldNameForXmlFLagsClose) >= 0)
+                    if (oldNameForXmlFLagsClose.IsMatch(text))
                     {
-                        text = text.Replace(oldNameForXmlFLagsClose, newNameForXmlFlagsClose);
+                        text = oldNameForXmlFLagsClose.Replace(text, newNameForXmlFlagsClose);
                         isReplace = true;
                     }
                     sb.AppendLine(text);

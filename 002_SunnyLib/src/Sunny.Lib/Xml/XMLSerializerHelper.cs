@@ -76,6 +76,7 @@ namespace Sunny.Lib
             }
             catch (Exception)
             {
+                memoryStream.SetLength(0);
                 DataContractSerializer dataContractSerializer = new DataContractSerializer(type);
                 dataContractSerializer.WriteObject(memoryStream, objectToBeSerialized);
             }
@@ -87,10 +88,11 @@ namespace Sunny.Lib
 
         public static void SerializeToFile<T>(T objectToBeSerialized, string filePath)
         {
-            FileStream fs = new FileStream(filePath, FileMode.Create);
             XmlSerializer formatter = new XmlSerializer(typeof(T));
-            formatter.Serialize(fs, objectToBeSerialized);
-            fs.Close();
+            using (FileStream fs = new FileStream(filePath, FileMode.Create))
+            {
+                formatter.Serialize(fs, objectToBeSerialized);
+            }
         }
 
         public static T DeserializeFromMemory<T>(string serializedXml)
@@ -133,10 +135,10 @@ namespace Sunny.Lib
         public static T DeserializeFromFile<T>(string filePath)
         {   
             XmlSerializer formatter = new XmlSerializer(typeof(T));
-            FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
-            T instance = (T)formatter.Deserialize(fs);
-            fs.Close();
-            return instance;
+            using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                return (T)formatter.Deserialize(fs);
+            }
         }
 
         public static T DeserializeByXPath<T>(string xpath, string filePath)
@@ -184,6 +186,10 @@ namespace Sunny.Lib
             xmlDoc.Load(filePath);
 
             XmlNode node = xmlDoc.SelectSingleNode(xpath);
+            if (node == null)
+            {
+                return default(T);
+            }
             node.InnerText = value;
 
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(T));
