@@ -11,6 +11,7 @@
  */
 #include <stdint.h>
 #include <string.h>
+#include <unistd.h>
 
 /* ---- user32: hotkeys ---- */
 
@@ -81,10 +82,10 @@ static void *blank_icon(int size)
     return icon;
 }
 
-/* SHFILEINFO starts with its hIcon. */
+/* SHFILEINFO starts with its hIcon. As on Windows, a file that does not exist has no icon. */
 uintptr_t SHGetFileInfo(const char *path, uint32_t attributes, void **info, uint32_t info_size, uint32_t flags)
 {
-    if (!(flags & SHGFI_ICON))
+    if (!(flags & SHGFI_ICON) || access(path, F_OK) != 0)
         return 0;
     *info = blank_icon(flags & SHGFI_SMALLICON ? 16 : 32);
     return *info != NULL;

@@ -205,10 +205,8 @@ namespace Sunny.Assistant
 
                 hotkeyList.ForEach(h =>
                 {
-                    User32.KeyModifiers primaryKey = User32.KeyModifiers.Alt;
-                    System.Windows.Forms.Keys secondKey = System.Windows.Forms.Keys.A;
-                    Enum.TryParse(h.PrimaryKey, out primaryKey);
-                    Enum.TryParse(h.SecondKey, out secondKey);
+                    User32.KeyModifiers primaryKey = Enum.TryParse(h.PrimaryKey, out User32.KeyModifiers parsedPrimaryKey) ? parsedPrimaryKey : User32.KeyModifiers.Alt;
+                    System.Windows.Forms.Keys secondKey = Enum.TryParse(h.SecondKey, out System.Windows.Forms.Keys parsedSecondKey) ? parsedSecondKey : System.Windows.Forms.Keys.A;
 
                     if (h.KeyType == "2")//窗体内按键
                     {

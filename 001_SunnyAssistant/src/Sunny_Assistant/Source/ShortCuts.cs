@@ -181,6 +181,7 @@ namespace Sunny.Assistant.BaseForm
                 return;
             }
             this.Parent.Controls.Remove(this);
+            this.Dispose();
         }
         public void Run()
         {
@@ -216,10 +217,17 @@ namespace Sunny.Assistant.BaseForm
                 , 0, ref sfi, (uint)Marshal.SizeOf(sfi)
                 , FileAttributes.SHGFI_ICON | FileAttributes.SHGFI_SMALLICON);
 
-            Icon icon = Icon.FromHandle(sfi.hIcon).Clone() as Icon;
+            if (sfi.hIcon == IntPtr.Zero)// the file is not there: no icon
+            {
+                return;
+            }
+            Icon handleIcon = Icon.FromHandle(sfi.hIcon);
+            Icon icon = handleIcon.Clone() as Icon;
+            handleIcon.Dispose();
 
             Shell32.DestroyIcon(sfi.hIcon);
             this.pbIcon.Image = Icon2Bitmap(icon, icon.Width, icon.Height);
+            icon.Dispose();
             try
             {
                 System.IO.FileInfo fi = new System.IO.FileInfo(fileName);

@@ -67,6 +67,14 @@ namespace Sunny.Assistant.UI.TabPage
 
             if (result.Status != ResultStatus.Success)
             {
+                if (isModify)
+                {
+                    File.Move(tabFullPath, string.Format(Const.Tool_ConfigFile_FullPath_Format, dialogContext.OriginalTabName));
+                }
+                else
+                {
+                    File.Delete(tabFullPath);
+                }
                 MessageBox.Show(result.ResultDescription);
                 return;
             }
