@@ -263,7 +263,7 @@ namespace Sunny.Lib
 			CheckEncodingType("outputEncoding", outputEncoding);
 
 			//Read the content off the stream.
-			byte[] contentBuffer = ReadBytesFromStream(inputStream, true, System.Text.Encoding.Unicode);
+			byte[] contentBuffer = ReadBytesFromStream(inputStream, true, Encoding.Unicode);
 			using (MemoryStream gzipOutputStream = new MemoryStream())
 			{
 				//GZip the Stream Data

@@ -134,8 +134,7 @@ namespace Sunny.Lib
                 return errMsg.ToString();
             }
 
-            if (t.IsPrimitive || t.IsEnum || t.FullName.Equals("System.String") || t.FullName.Equals("System.DateTime") || t.FullName.Equals("System.Decimal") || t.FullName.Equals("System.Guid")
-                || Nullable.GetUnderlyingType(t) != null)
+            if (t.IsPrimitive || t.IsEnum || t.FullName.Equals("System.String") || t.FullName.Equals("System.DateTime") || t.FullName.Equals("System.Decimal") || t.FullName.Equals("System.Guid"))
             {
                 if (!value1.Equals(value2))
                 {
@@ -143,16 +142,6 @@ namespace Sunny.Lib
                 }
 
                 return errMsg.ToString();
-            }
-
-            int code = value1.GetHashCode();
-            if (hashCodeSet.ContainsKey(code))
-            {
-                return string.Empty;
-            }
-            else
-            {
-                hashCodeSet.Add(code, value1);
             }
 
             if (t.IsGenericType)
@@ -192,6 +181,16 @@ namespace Sunny.Lib
 
                     return errMsg.ToString();
                 }
+            }
+
+            int code = value1.GetHashCode();
+            if (hashCodeSet.ContainsKey(code))
+            {
+                return string.Empty;
+            }
+            else
+            {
+                hashCodeSet.Add(code, value1);
             }
 
             PropertyInfo[] pis = t.GetProperties(BindingFlags.Instance | BindingFlags.Public);
