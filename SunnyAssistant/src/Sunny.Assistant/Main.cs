@@ -44,9 +44,9 @@ namespace Sunny.Assistant
             string rootFullPath = string.Format(Const.Root_ConfigFile_FullPath, Const.RootXmlName);
             List<XMLFileInfo> fileList = XMLSerializerHelper.DeserializeListByXPath<XMLFileInfo>(XMLFileInfo.XPath2, rootFullPath);
 
-            fileList.ForEach(pp =>
+            fileList.ForEach(fileInfo =>
             {
-                string tabKey = pp.FileName;
+                string tabKey = fileInfo.FileName;
                 LoadTabPageContent(tabKey);
             });
         }
@@ -81,7 +81,7 @@ namespace Sunny.Assistant
         {
             foreach (Control item in page.Controls) // 遍历然后隐藏，再对key同名的控件调用show方法，显示
             {
-                if (item.Name.ToString() == key)
+                if (item.Name == key)
                 {
                     item.Show();
                 }
@@ -231,11 +231,6 @@ namespace Sunny.Assistant
 
                 hotkeyList.ForEach(h =>
                 {
-                    User32.KeyModifiers primaryKey = User32.KeyModifiers.Alt;
-                    System.Windows.Forms.Keys secondKey = System.Windows.Forms.Keys.A;
-                    Enum.TryParse(h.PrimaryKey, out primaryKey);
-                    Enum.TryParse(h.SecondKey, out secondKey);
-
                     if (h.KeyType == "2")//窗体内按键
                     {
                         User32.UnregisterHotKey(this.Handle, h.KeyId);
@@ -415,11 +410,11 @@ namespace Sunny.Assistant
 
                     page.Controls[0].Controls.Add(new BaseForm.ShortCuts(toolInfo, fileInfo, true));
 
-                    TabPageTemplate yy = page.Controls[0] as TabPageTemplate;
+                    TabPageTemplate tabpageTemp = page.Controls[0] as TabPageTemplate;
 
-                    if (null != yy)
+                    if (null != tabpageTemp)
                     {
-                        yy.AddShortCutsToUI(toolInfo);
+                        tabpageTemp.AddShortCutsToUI(toolInfo);
                     }
                 }
             }

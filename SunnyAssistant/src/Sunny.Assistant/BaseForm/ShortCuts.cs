@@ -70,21 +70,21 @@ namespace Sunny.Assistant.BaseForm
             this.SetIcon(Path.Combine(Tool.ToolPath, Tool.ToolName), true);
             this.lbDisplay.Text = this.Tool.ToolDisplayName;
 
-            pbIcon.DoubleClick += ShutCuts_DoubleClick;
-            lbDisplay.DoubleClick += ShutCuts_DoubleClick;
-            this.DoubleClick += ShutCuts_DoubleClick;
+            pbIcon.DoubleClick += ShortCuts_DoubleClick;
+            lbDisplay.DoubleClick += ShortCuts_DoubleClick;
+            this.DoubleClick += ShortCuts_DoubleClick;
 
-            pbIcon.MouseEnter += ShutCuts_MouseEnter;
-            lbDisplay.MouseEnter += ShutCuts_MouseEnter;
-            this.MouseEnter += ShutCuts_MouseEnter;
+            pbIcon.MouseEnter += ShortCuts_MouseEnter;
+            lbDisplay.MouseEnter += ShortCuts_MouseEnter;
+            this.MouseEnter += ShortCuts_MouseEnter;
 
-            pbIcon.MouseLeave += ShutCuts_MouseLeave;
-            lbDisplay.MouseLeave += ShutCuts_MouseLeave;
-            this.MouseLeave += ShutCuts_MouseLeave;
+            pbIcon.MouseLeave += ShortCuts_MouseLeave;
+            lbDisplay.MouseLeave += ShortCuts_MouseLeave;
+            this.MouseLeave += ShortCuts_MouseLeave;
 
-            pbIcon.MouseDown += ShutCuts_MouseDown;
-            lbDisplay.MouseDown += ShutCuts_MouseDown;
-            this.MouseDown += ShutCuts_MouseDown;
+            pbIcon.MouseDown += ShortCuts_MouseDown;
+            lbDisplay.MouseDown += ShortCuts_MouseDown;
+            this.MouseDown += ShortCuts_MouseDown;
 
             this.Enter += ShortCuts_Enter;
             this.Leave += ShortCuts_Leave;
@@ -108,7 +108,7 @@ namespace Sunny.Assistant.BaseForm
         {
             BackGround_Selected();
         }
-        private void ShutCuts_MouseLeave(object sender, EventArgs e)
+        private void ShortCuts_MouseLeave(object sender, EventArgs e)
         {
             // Mono reports a leave when the border changes under the pointer: keep the border while the pointer is still over the shortcut
             if (!Selected && !this.ClientRectangle.Contains(this.PointToClient(Cursor.Position)))
@@ -116,12 +116,12 @@ namespace Sunny.Assistant.BaseForm
                 this.BorderStyle = System.Windows.Forms.BorderStyle.None;
             }
         }
-        private void ShutCuts_MouseEnter(object sender, EventArgs e)
+        private void ShortCuts_MouseEnter(object sender, EventArgs e)
         {
             this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
         }
 
-        private void ShutCuts_MouseDown(object sender, EventArgs e)
+        private void ShortCuts_MouseDown(object sender, EventArgs e)
         {
             TabPageTemplate tab = this.Parent.Parent as TabPageTemplate;
             if (tab != null)
@@ -129,7 +129,7 @@ namespace Sunny.Assistant.BaseForm
                 tab.ActiveControl = this;
             }
         }
-        private void ShutCuts_DoubleClick(object sender, EventArgs e)
+        private void ShortCuts_DoubleClick(object sender, EventArgs e)
         {
             Run();
         }
@@ -174,10 +174,10 @@ namespace Sunny.Assistant.BaseForm
 
         private void Delete()
         {
-            var ret1 = XMLHelper.Delete(String.Format(Const.Tool_ConfigFile_FullPath_Format, XmlFileInfo.FileName), String.Format(ToolInfo.XPath, Tool.Id));
-            if (ret1.Status != ResultStatus.Success)
+            var ret = XMLHelper.Delete(String.Format(Const.Tool_ConfigFile_FullPath_Format, XmlFileInfo.FileName), String.Format(ToolInfo.XPath, Tool.Id));
+            if (ret.Status != ResultStatus.Success)
             {
-                MessageBox.Show(ret1.ResultDescription);
+                MessageBox.Show(ret.ResultDescription);
                 return;
             }
             this.Parent.Controls.Remove(this);
