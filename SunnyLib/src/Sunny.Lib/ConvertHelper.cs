@@ -22,7 +22,7 @@ namespace Sunny.Lib
             Type type = typeof(T);
             BindingFlags flags = BindingFlags.Instance | BindingFlags.Public;
             PropertyInfo[] propertyInfos = type.GetProperties(flags);
-            propertyInfos.Select<PropertyInfo, PropertyInfo>(p => p).ToList<PropertyInfo>().ForEach(p =>
+            propertyInfos.ToList().ForEach(p =>
             {
                 var name = p.Name;
                 if (CustomeAttributeHelper.IsDefine(p, typeof(ColumnNameAttribute), false))
@@ -204,7 +204,6 @@ namespace Sunny.Lib
                     pName = string.Format("{0}.{1}", propertyName, pi.Name);
                     o1 = pi.GetValue(value1, null);
                     o2 = pi.GetValue(value2, null);
-                    var fullName = pi.PropertyType.FullName;
                     var msg = internalValueEqual<object>(o1, o2, pi.PropertyType, pName, root1, hashCodeSet);
                     if (!string.IsNullOrEmpty(msg))
                     {
@@ -516,8 +515,6 @@ namespace Sunny.Lib
                     IEnumerator i1 = ((IEnumerable)fValue).GetEnumerator();
                     while (i1.MoveNext())
                     {
-                        object element = CreateComplexModel(typeTo);
-
                         object fvalue = internalConvert(i1.Current, argFType, argTType, hashCodeSet);
                         ((IList)tValue).Add(fvalue);
                     }

@@ -180,10 +180,10 @@ namespace Sunny.Lib
         public static void CopyCertificate2(StoreName from, StoreName to, string keyValue, X509FindType findType = X509FindType.FindBySubjectName, StoreLocation location = StoreLocation.LocalMachine)
         {
             X509Certificate2 copyFrom = CertificateHelper.GetCertificate2FromCertStore(keyValue, findType, from, location);
-            X509Store to2 = new X509Store(to, location);
-            to2.Open(OpenFlags.ReadWrite);
-            to2.Add(copyFrom);
-            to2.Close();
+            X509Store toStore = new X509Store(to, location);
+            toStore.Open(OpenFlags.ReadWrite);
+            toStore.Add(copyFrom);
+            toStore.Close();
         }
         /// <summary>
         /// 通用证书验证

@@ -16,15 +16,14 @@ namespace Sunny.Lib
         public object Create(object parent, object configContext, XmlNode section)
         {
             T cfg = new T();
-            XmlNode node = section;
             //遍历子节点，只取element或element子节点进行处理，配置结果保存到configuration中
-            foreach (XmlNode childNode in node.ChildNodes)
+            foreach (XmlNode childNode in section.ChildNodes)
             {
                 if (childNode.NodeType == XmlNodeType.Element)
                 {
-                    string key1 = childNode.Attributes[ConfigurationSectionConst.NameField].Value;
-                    string mValue1 = childNode.Attributes[ConfigurationSectionConst.ValueField].Value;
-                    ReflectionHelper.SetPropertyValue<T>(cfg, key1, mValue1);
+                    string key = childNode.Attributes[ConfigurationSectionConst.NameField].Value;
+                    string value = childNode.Attributes[ConfigurationSectionConst.ValueField].Value;
+                    ReflectionHelper.SetPropertyValue<T>(cfg, key, value);
                 }
             }
             return cfg;

@@ -25,11 +25,11 @@ namespace Sunny.Lib
             MatchCollection result = GetMatch(pattern, input, RegexOptions.IgnoreCase);
             if (result != null && result.Count > 0)
             {
-                foreach (Match matic in result)
+                foreach (Match match in result)
                 {
-                    if (matic.Groups != null)
+                    if (match.Groups != null)
                     {
-                        GroupCollection groups = matic.Groups;
+                        GroupCollection groups = match.Groups;
                         foreach (Group one in groups)
                         {
                             ret.Add(one.Value);// 添加表达式1/3/5的正则匹配的值
@@ -55,11 +55,11 @@ namespace Sunny.Lib
             MatchCollection result = GetMatch(pattern, input, RegexOptions.IgnoreCase);
             if (result != null && result.Count > 0)
             {
-                foreach (Match matic in result)
+                foreach (Match match in result)
                 {
-                    if (matic.Groups != null)
+                    if (match.Groups != null)
                     {
-                        GroupCollection groups = matic.Groups;
+                        GroupCollection groups = match.Groups;
                         ret.Add(groups[1].Value);
                     }
                 }

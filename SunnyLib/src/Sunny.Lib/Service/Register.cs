@@ -322,25 +322,19 @@ namespace Sunny.Lib
             IntPtr hSCManager = System.IntPtr.Zero;
             IntPtr hService = System.IntPtr.Zero;
 
-            string str = null;
-            string str2 = null;
-
-            str = path;
-
             hSCManager = Register.OpenSCManager(System.Environment.MachineName, null, Register.SC_MANAGER_ALL_ACCESS);
 
             if (hSCManager != System.IntPtr.Zero)
             {
                 hService = Register.CreateService(hSCManager, serverName, disName, Register.SERVICE_ALL_ACCESS,
                                                         Register.SERVICE_WIN32_OWN_PROCESS | Register.SERVICE_INTERACTIVE_PROCESS,
-                                                        runTye, Register.SERVICE_ERROR_NORMAL, str, null,
+                                                        runTye, Register.SERVICE_ERROR_NORMAL, path, null,
                                                         System.IntPtr.Zero, null, null, null);
 
                 if (hService != System.IntPtr.Zero)
                 {
                     //添加描述信息
-                    str2 = discription;
-                    boolReturn = Register.ChangeServiceConfig2(hService, Register.SERVICE_CONFIG_DESCRIPTION, ref str2);
+                    boolReturn = Register.ChangeServiceConfig2(hService, Register.SERVICE_CONFIG_DESCRIPTION, ref discription);
 
                     //清理
                     Register.CloseServiceHandle(hService);

@@ -35,7 +35,7 @@ namespace Sunny.Lib
             while (reader.Read())
             {
                 //type==element && name==keyName read content from next item
-                if (reader.NodeType == XmlNodeType.Element && reader.LocalName.ToString().Equals(keyName))
+                if (reader.NodeType == XmlNodeType.Element && reader.LocalName.Equals(keyName))
                 {
                     reader.Read();
                     if (reader.NodeType == XmlNodeType.Text)
@@ -82,7 +82,7 @@ namespace Sunny.Lib
             {
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    if (reader.LocalName.ToString().Equals(keyName))
+                    if (reader.LocalName.Equals(keyName))
                     {
                         //type==element && name==keyName read content from next item
                         reader.Read();
@@ -134,7 +134,7 @@ namespace Sunny.Lib
             {
                 if (reader.NodeType == XmlNodeType.Element)
                 {
-                    if (reader.LocalName.ToString().Equals(keyName))
+                    if (reader.LocalName.Equals(keyName))
                     {
                         //type==element && name==keyName read content from next item
                         reader.Read();
