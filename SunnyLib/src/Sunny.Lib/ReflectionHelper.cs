@@ -81,7 +81,7 @@ namespace Sunny.Lib
             PropertyInfo pi = t.GetProperty(propertyName);
             if (pi != null)
             {
-                t.GetProperty(propertyName).SetValue(instance, ConvertHelper.ChangeType(pi.PropertyType, propertyValue), null);
+                pi.SetValue(instance, ConvertHelper.ChangeType(pi.PropertyType, propertyValue), null);
             }
             else
             {

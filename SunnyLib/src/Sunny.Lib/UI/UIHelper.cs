@@ -46,7 +46,7 @@ namespace Sunny.Lib
         /// <param name="preFix"></param>
         public static void InternelBindDataToPanel(PropertyInfo property, object record, Panel panel, string preFix)
         {
-            if (property.PropertyType.IsPrimitive || property.PropertyType.FullName == "System.String" || property.PropertyType.FullName == "System.DateTime" || property.PropertyType.IsEnum)
+            if (IsSingleValue(property.PropertyType))
             {
                 Control[] controls = panel.Controls.Find(preFix, true);
                 if (controls != null && controls.Count() > 0)
@@ -111,7 +111,7 @@ namespace Sunny.Lib
         /// <param name="preFix"></param>
         public static void InternelGetDataFromPanel(PropertyInfo property, object record, Panel panel, string preFix)
         {
-            if (property.PropertyType.IsPrimitive || property.PropertyType.FullName == "System.String" || property.PropertyType.FullName == "System.DateTime" || property.PropertyType.IsEnum)
+            if (IsSingleValue(property.PropertyType))
             {
                 Control[] controls = panel.Controls.Find(preFix, true); // 可以搜索里面嵌套的基元值
                 if (controls != null && controls.Count() > 0)
@@ -148,6 +148,16 @@ namespace Sunny.Lib
                     property.SetValue(record, ChangeType(property.PropertyType, parent), null);
                 }
             }
+        }
+
+        /// <summary>
+        /// 是否由一个控件绑定的值：基元、字符串、日期和枚举
+        /// </summary>
+        /// <param name="type"></param>
+        /// <returns></returns>
+        private static bool IsSingleValue(Type type)
+        {
+            return type.IsPrimitive || type.FullName == "System.String" || type.FullName == "System.DateTime" || type.IsEnum;
         }
 
         // 类型转换
